@@ -1,0 +1,95 @@
+using System;
+using System.IO;
+using System.Diagnostics;
+
+namespace Pro_Evolution_Soccer_2015_Mod_Loader
+{
+    class Program
+    {
+        static string diparent;
+        static string diparent2;
+
+        static void CreateCSVFile()
+        {
+            decimal i = 1;
+            decimal j = 1;
+            // The temp folder exists only so its Parent can be read: diparent becomes the working
+            // folder and diparent2 that folder's parent, where the download folder is expected.
+            Directory.CreateDirectory("temp");
+            DirectoryInfo dii = new DirectoryInfo("temp");
+            diparent = dii.Parent.FullName;
+            diparent2 = dii.Parent.Parent.FullName;
+            Directory.Delete("temp");
+
+            if (File.Exists("CpkFiles.csv"))
+                File.Delete("CpkFiles.csv");
+            StreamWriter sw = new StreamWriter("CpkFiles.csv");
+            sw.Write("");
+            string[] files = Directory.GetFiles(diparent, "*.*", System.IO.SearchOption.AllDirectories);
+            foreach(string f in files)
+            {
+                // j caps at 6, so the first four files listed are left out of the list; from the
+                // fifth on, every file is written.
+                if (j < 6)
+                {
+                    j++;
+                }
+                if(j == 6)
+                {
+                    // The + 1 drops the separator, leaving a path relative to the working folder,
+                    // followed by its running index.
+                    sw.WriteLine(f.Substring(diparent.Length + 1) + ", " + i);
+                    Console.WriteLine("Preparing (" + i + "/" + files.Length + "), " + f.Substring(diparent.Length + 1));
+                    i++;
+                }
+            }
+            
+            // The writer must be closed before CpkMaker reads the list.
+            sw.Close();
+            CreateCPKFile();
+        } 
+
+        static void CreateCPKFile()
+        {
+            Process cpk = new Process();
+            ProcessStartInfo cpk2 = new ProcessStartInfo("CpkMaker.exe", "CpkFiles.csv Mods.cpk -code=UTF-8 -mode=FILENAME -mask");
+            cpk2.CreateNoWindow = false;
+            cpk2.UseShellExecute = false;
+            cpk = Process.Start(cpk2);
+            // Waiting ensures Mods.cpk is fully written before it is moved.
+            cpk.WaitForExit();
+            cpk.Close();
+            Console.WriteLine("Moving file to download folder...");
+            // File.Move throws if the target exists, so an older archive is removed first.
+            if (File.Exists(diparent2 + @"\download\Mods.cpk"))
+                File.Delete(diparent2 + @"\download\Mods.cpk");
+            File.Move("Mods.cpk", diparent2 + @"\download\Mods.cpk");
+            if (File.Exists("CpkFiles.csv"))
+                File.Delete("CpkFiles.csv");
+        }
+
+        static void Main(string[] args)
+        {
+            // The run goes ahead if either of the two CpkMaker files is present.
+            if (File.Exists("CpkMaker.dll") == false && File.Exists("CpkMaker.exe") == false)
+            {
+                Console.Title = "PES 2015 Mod Loader";
+                Console.WriteLine("CpkMaker.dll or CpkMaker.exe file not found. Please, install PES 2015 Mod Loader again.");
+                Console.WriteLine("[CpkMaker.dll veya CpkMaker.exe dosyaları bulunamadı. Lütfen PES 2015 Mod Loader'i tekrar kurun.]");
+                Console.ReadKey();
+            }
+            else
+            {
+                Console.Title = "PES 2015 Mod Loader - Loading Mods...";
+                Console.WriteLine("Pro Evolution Soccer 2015 Mod Loader by Lanrazo U. [Turkish Translate]");
+                Console.WriteLine("");
+                Console.WriteLine("Please, wait for mods loading. This may take a long time depending on size of the your patches. Do not close this window while mods are loading.");
+                Console.WriteLine("[Lütfen modların yüklenmesi için bekleyin. Bu yamalarınızın boyutuna bağlı olarak uzun zaman alabilir. Modlar yüklenirken bu pencereyi kapatmayın.]");
+                Console.WriteLine("");
+                Console.WriteLine("");
+                Console.WriteLine("Preparing...");
+                CreateCSVFile();
+            }
+        }
+    }
+}
