@@ -70,8 +70,8 @@ namespace Pro_Evolution_Soccer_2015_Mod_Loader
 
         static void Main(string[] args)
         {
-            // The run goes ahead if either of the two CpkMaker files is present.
-            if (File.Exists("CpkMaker.dll") == false && File.Exists("CpkMaker.exe") == false)
+            // The run needs both CpkMaker files: if either is missing, the loader asks for a reinstall.
+            if (File.Exists("CpkMaker.dll") == false || File.Exists("CpkMaker.exe") == false)
             {
                 Console.Title = "PES 2015 Mod Loader";
                 Console.WriteLine("CpkMaker.dll or CpkMaker.exe file not found. Please, install PES 2015 Mod Loader again.");
