@@ -7,7 +7,7 @@ public class LoaderTests
 {
     static string Built(string name) => Path.Combine(AppContext.BaseDirectory, name);
 
-    // A game folder holding download/, and beside it an install folder holding the loader exe.
+    // A game folder holding download/, and beside it an install folder holding the loader exe and CpkMaker.dll.
     static string Install()
     {
         string game = Directory.CreateTempSubdirectory().FullName;
