@@ -12,7 +12,6 @@ namespace Pro_Evolution_Soccer_2015_Mod_Loader
         static void CreateCSVFile()
         {
             decimal i = 1;
-            decimal j = 1;
             // The temp folder exists only so its Parent can be read: diparent becomes the working
             // folder and diparent2 that folder's parent, where the download folder is expected.
             Directory.CreateDirectory("temp");
@@ -28,13 +27,10 @@ namespace Pro_Evolution_Soccer_2015_Mod_Loader
             string[] files = Directory.GetFiles(diparent, "*.*", System.IO.SearchOption.AllDirectories);
             foreach(string f in files)
             {
-                // j caps at 6, so the first four files listed are left out of the list; from the
-                // fifth on, every file is written.
-                if (j < 6)
-                {
-                    j++;
-                }
-                if(j == 6)
+                // The loader's and the tool's own files and the list itself are left out of the list
+                // by name; every other file is written.
+                string name = f.Substring(diparent.Length + 1);
+                if (name != AppDomain.CurrentDomain.FriendlyName && name != "CpkMaker.dll" && name != "CpkMaker.exe" && name != "CpkFiles.csv")
                 {
                     // The + 1 drops the separator, leaving a path relative to the working folder,
                     // followed by its running index.
@@ -58,6 +54,9 @@ namespace Pro_Evolution_Soccer_2015_Mod_Loader
             cpk = Process.Start(cpk2);
             // Waiting ensures Mods.cpk is fully written before it is moved.
             cpk.WaitForExit();
+            // A failed run leaves the older archive in the download folder.
+            if (cpk.ExitCode != 0)
+                throw new Exception("CpkMaker failed with exit code " + cpk.ExitCode + ".");
             cpk.Close();
             Console.WriteLine("Moving file to download folder...");
             // File.Move throws if the target exists, so an older archive is removed first.

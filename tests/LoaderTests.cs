@@ -49,6 +49,7 @@ public class LoaderTests
         Directory.CreateDirectory(Path.Combine(install, "Kits", "Home"));
         File.WriteAllText(Path.Combine(install, "Kits", "Home", "shirt.dds"), "first mod bytes");
         File.WriteAllText(Path.Combine(install, "Kits", "ball.bin"), "second mod bytes");
+        File.WriteAllText(Path.Combine(install, "top.bin"), "third mod bytes");
         string archive = Path.Combine(install, "..", "download", "Mods.cpk");
         File.WriteAllText(archive, "older archive");
 
@@ -59,6 +60,7 @@ public class LoaderTests
         Assert.Contains("first mod bytes", packed);
         Assert.Contains("Kits/ball.bin", packed);
         Assert.Contains("second mod bytes", packed);
+        Assert.Contains("third mod bytes", packed);
         Assert.DoesNotContain("CpkMaker", packed);
         Assert.DoesNotContain("ModLoader", packed);
         Assert.DoesNotContain("older archive", packed);
