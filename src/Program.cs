@@ -6,36 +6,36 @@ namespace Pro_Evolution_Soccer_2015_Mod_Loader
 {
     class Program
     {
-        static string diparent;
-        static string diparent2;
+        static string installFolder;
+        static string gameFolder;
 
         static void CreateCSVFile()
         {
             decimal i = 1;
-            // The temp folder exists only so its Parent can be read: diparent becomes the working
-            // folder and diparent2 that folder's parent, where the download folder is expected.
+            // The temp folder exists only so its Parent can be read: installFolder becomes the working
+            // folder and gameFolder that folder's parent, where the download folder is expected.
             Directory.CreateDirectory("temp");
             DirectoryInfo dii = new DirectoryInfo("temp");
-            diparent = dii.Parent.FullName;
-            diparent2 = dii.Parent.Parent.FullName;
+            installFolder = dii.Parent.FullName;
+            gameFolder = dii.Parent.Parent.FullName;
             Directory.Delete("temp");
 
             if (File.Exists("CpkFiles.csv"))
                 File.Delete("CpkFiles.csv");
             StreamWriter sw = new StreamWriter("CpkFiles.csv");
             sw.Write("");
-            string[] files = Directory.GetFiles(diparent, "*.*", System.IO.SearchOption.AllDirectories);
+            string[] files = Directory.GetFiles(installFolder, "*.*", System.IO.SearchOption.AllDirectories);
             foreach(string f in files)
             {
                 // The loader's and the tool's own files and the list itself are left out of the list
                 // by name; every other file is written.
-                string name = f.Substring(diparent.Length + 1);
+                string name = f.Substring(installFolder.Length + 1);
                 if (name != AppDomain.CurrentDomain.FriendlyName && name != "CpkMaker.dll" && name != "CpkMaker.exe" && name != "CpkFiles.csv")
                 {
                     // The + 1 drops the separator, leaving a path relative to the working folder,
                     // followed by its running index.
-                    sw.WriteLine(f.Substring(diparent.Length + 1) + ", " + i);
-                    Console.WriteLine("Preparing (" + i + "/" + files.Length + "), " + f.Substring(diparent.Length + 1));
+                    sw.WriteLine(f.Substring(installFolder.Length + 1) + ", " + i);
+                    Console.WriteLine("Preparing (" + i + "/" + files.Length + "), " + f.Substring(installFolder.Length + 1));
                     i++;
                 }
             }
@@ -60,9 +60,9 @@ namespace Pro_Evolution_Soccer_2015_Mod_Loader
             cpk.Close();
             Console.WriteLine("Moving file to download folder...");
             // File.Move throws if the target exists, so an older archive is removed first.
-            if (File.Exists(diparent2 + @"\download\Mods.cpk"))
-                File.Delete(diparent2 + @"\download\Mods.cpk");
-            File.Move("Mods.cpk", diparent2 + @"\download\Mods.cpk");
+            if (File.Exists(gameFolder + @"\download\Mods.cpk"))
+                File.Delete(gameFolder + @"\download\Mods.cpk");
+            File.Move("Mods.cpk", gameFolder + @"\download\Mods.cpk");
             if (File.Exists("CpkFiles.csv"))
                 File.Delete("CpkFiles.csv");
         }
