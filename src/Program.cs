@@ -15,9 +15,9 @@ namespace Pro_Evolution_Soccer_2015_Mod_Loader
             // The temp folder exists only so its Parent can be read: installFolder becomes the working
             // folder and gameFolder that folder's parent, where the download folder is expected.
             Directory.CreateDirectory("temp");
-            DirectoryInfo dii = new DirectoryInfo("temp");
-            installFolder = dii.Parent.FullName;
-            gameFolder = dii.Parent.Parent.FullName;
+            DirectoryInfo temp = new DirectoryInfo("temp");
+            installFolder = temp.Parent.FullName;
+            gameFolder = temp.Parent.Parent.FullName;
             Directory.Delete("temp");
 
             if (File.Exists("CpkFiles.csv"))
@@ -48,10 +48,10 @@ namespace Pro_Evolution_Soccer_2015_Mod_Loader
         static void CreateCPKFile()
         {
             Process cpk = new Process();
-            ProcessStartInfo cpk2 = new ProcessStartInfo("CpkMaker.exe", "CpkFiles.csv Mods.cpk -code=UTF-8 -mode=FILENAME -mask");
-            cpk2.CreateNoWindow = false;
-            cpk2.UseShellExecute = false;
-            cpk = Process.Start(cpk2);
+            ProcessStartInfo startInfo = new ProcessStartInfo("CpkMaker.exe", "CpkFiles.csv Mods.cpk -code=UTF-8 -mode=FILENAME -mask");
+            startInfo.CreateNoWindow = false;
+            startInfo.UseShellExecute = false;
+            cpk = Process.Start(startInfo);
             // Waiting ensures Mods.cpk is fully written before it is moved.
             cpk.WaitForExit();
             // A failed run leaves the older archive in the download folder.
